@@ -85,8 +85,9 @@ namespace GBCompat
             return count;
         }
 
-        // Forwards the original's arguments to the replacement and returns its result.
-        static IEnumerable<CodeInstruction> CallReplacement(MethodBase original)
+        // Forwards the original's arguments to the replacement and returns its result. Harmony
+        // needs the instructions parameter of a transpiler, though it is not used here.
+        static IEnumerable<CodeInstruction> CallReplacement(IEnumerable<CodeInstruction> instructions, MethodBase original)
         {
             MethodInfo replacement = Redirects[original];
             for (int i = 0; i < replacement.GetParameters().Length; i++)
