@@ -14,7 +14,7 @@ namespace GBCompat
         public static class BirthStarPatches
         {
             // gives the birth star a fixed 5-planet layout
-            internal static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random dotNet35Random2)
+            public static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random dotNet35Random2)
             {
                 star.planetCount = 5;
                 // The array is sized from planetCount, and every table below is read at index i

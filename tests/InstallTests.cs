@@ -28,7 +28,7 @@ public class InstallTests
     [Fact]
     public void StartRedirectsEveryUpstreamMethod()
     {
-        Assert.Equal(15, Fixes.Replaced);
+        Assert.Equal(16, Fixes.Replaced);
         ProjectGenesis.Patches.UILootFilterPatches.OnTypeClicked_Prefix(2);
         Assert.True(UILootFilter.showAll);
         ProjectGenesis.Patches.UILootFilterPatches.OnTypeClicked_Prefix(3);
@@ -42,7 +42,7 @@ public class InstallTests
         string log = Started.Logged(() => Program.Start(typeof(Plugin)));
         Assert.Contains("GenesisBook was loaded before NorviMex", log);
         Assert.Equal(patches, OwnPatches());
-        Assert.Equal(15, Fixes.Replaced);
+        Assert.Equal(16, Fixes.Replaced);
     }
 
     [Fact]
@@ -66,7 +66,7 @@ public class InstallTests
         {
             Fixes.Apply(typeof(ProjectGenesis.ProjectGenesis).Assembly);
         }
-        Assert.Equal(15, Fixes.Replaced);
+        Assert.Equal(16, Fixes.Replaced);
     }
 
     [Fact]
