@@ -14,7 +14,7 @@ namespace GBCompat
         public static class BirthStarPatches
         {
             // gives the birth star a fixed 5-planet layout
-            public static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random dotNet35Random2)
+            public static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random random)
             {
                 star.planetCount = 5;
                 // The array is sized from planetCount, and every table below is read at index i
@@ -35,8 +35,8 @@ namespace GBCompat
                 {
                     // The orbit seed is drawn before the planet seed, planet by planet; reordering
                     // or adding a draw changes every later planet for the same game seed.
-                    int orbitSeed = dotNet35Random2.Next();
-                    int seed = dotNet35Random2.Next();
+                    int orbitSeed = random.Next();
+                    int seed = random.Next();
                     star.planets[i] = PlanetGen.CreatePlanet(
                         galaxy, star, gameDesc, veinGroups[i], i,
                         scales[i], styles[i], themes[i], i == 1, orbitSeed, seed);

@@ -200,13 +200,13 @@ namespace GBCompat
                 __instance.contentTrans.sizeDelta = (__instance.currentType == DropType) ? new Vector2(644f, 414f) : new Vector2(782f, 322f);
 
                 // the tab buttons are shown only when not limited to drops
-                bool starsTable = __instance.showDropOnly == false;
+                bool showTabs = __instance.showDropOnly == false;
                 // Tabs is null until Create has run; the return skips only the toggling, because
                 // the size is already set.
                 if (Tabs == null) return;
                 foreach (UITabButton tabButton in Tabs)
                 {
-                    if (tabButton != null) tabButton.gameObject.SetActive(starsTable);
+                    if (tabButton != null) tabButton.gameObject.SetActive(showTabs);
                 }
             }
 

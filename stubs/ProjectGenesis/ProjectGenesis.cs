@@ -54,7 +54,7 @@ namespace ProjectGenesis.Patches
 
     public static class BirthStarPatches
     {
-        public static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random dotNet35Random2)
+        public static void ModifyBirthStar(GalaxyData galaxy, StarData star, GameDesc gameDesc, DotNet35Random random)
         {
         }
     }
