@@ -1,8 +1,6 @@
 using HarmonyLib;
 using ProjectGenesis.Utils;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.UI;
 

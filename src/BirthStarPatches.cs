@@ -2,10 +2,6 @@
  * Builds the birth star's planets from fixed per-index tables, creating each through
  * PlanetGen.CreatePlanet and drawing two seeds per planet from the given random generator.
  */
-using HarmonyLib;
-using System.Reflection.Emit;
-using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace GBCompat
 {

@@ -12,7 +12,6 @@ using System.Reflection;
 using System.Reflection.Emit;
 using CommonAPI.Systems;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace GBCompat
 {

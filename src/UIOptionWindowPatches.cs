@@ -2,9 +2,6 @@
  * After the option window's revert handler runs, calls the content mod's options Reset when the
  * reverted index is 4 or -1.
  */
-using HarmonyLib;
-using System.Reflection.Emit;
-using UnityEngine;
 
 namespace GBCompat
 {
